@@ -1,0 +1,14 @@
+using Xamarin.Forms;
+
+namespace TBSACalc.CustomImpletations
+{
+	/// <summary>
+	/// Subclass with no added behaviour, usable as a distinct type for platform renderers.
+	/// </summary>
+	public class ScrollViewEnable : ScrollView
+	{
+		public ScrollViewEnable()
+		{
+		}
+	}
+}
