@@ -1,10 +1,8 @@
-using TBSACalc.DL;
 using RalraVio.Xamarin.Forms.Lib;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using TBSACalc.Pages;
-using TBSACalc.Helper;
 
 namespace TBSACalc
 {

@@ -5,7 +5,6 @@ namespace TBSACalc
 {
     // Learn more about making custom code visible in the Xamarin.Forms previewer
     // by visiting https://aka.ms/xamarinforms-previewer
-    [Xamarin.Forms.Xaml.XamlFilePath("Pages\\PaintPage.xaml")]
     public partial class PaintPage : Xamarin.Forms.ContentPage
     {
         /// <summary>

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using SkiaSharp;
 using SkiaSharp.Views.Forms;
-using TBSACalc.Models.MapUtils;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
