@@ -26,7 +26,7 @@ namespace TBSACalc.Tests
         public void MenuOpensAboutInAWebViewAndPatientInformationAgain()
         {
             Run.Start();
-            Assert.Contains("Patient Information\n  About", Run.Commands("menu").Replace("\r", ""));
+            Assert.Contains("Patient Information\n  About", Run.Commands("menu"));
 
             string about = Run.Commands("select menuList About");
 

@@ -26,7 +26,7 @@ namespace TBSACalc.Tests
         {
             Run.Patient(age, ageUnit, weight, weightUnit);
             string screen = Run.Commands("click btnNext", "click btnCalculate");
-            return screen.Substring(screen.LastIndexOf("== ")).Replace("\r", "");
+            return screen.Substring(screen.LastIndexOf("== "));
         }
 
         [Fact]
@@ -37,7 +37,7 @@ namespace TBSACalc.Tests
             Run.PaintAll("Head Anterior");
             Run.PaintAll("Genitalia");
 
-            string screen = Run.Commands("click btnNext", "click btnCalculate").Replace("\r", "");
+            string screen = Run.Commands("click btnNext", "click btnCalculate");
 
             Assert.Contains("== AssessmentResults", screen);
             Assert.Contains("Selected Age: 30 Years\nWeight: 70 kg", screen);
@@ -81,7 +81,7 @@ namespace TBSACalc.Tests
 
             string mail = Run.Commands("type txtCcAdress nurse@example.org", "click btnEmail");
 
-            Assert.Contains("MAIL to: nurse@example.org\nsubject: Estimated TBSA Report", mail.Replace("\r", ""));
+            Assert.Contains("MAIL to: nurse@example.org\nsubject: Estimated TBSA Report", mail);
             Assert.Contains("Reported Age: 30 Years", mail);
             Assert.Contains("Reported Weight: 70 kg", mail);
             Assert.Contains("Estimated TBSA: 3.50%", mail);
@@ -111,7 +111,7 @@ namespace TBSACalc.Tests
             Results("30", "Months", "70", "lbs");
 
             Assert.Contains("SHEET Do you want to proceed with a new record? [Yes, No]", Run.Commands("click btnFinish"));
-            string screen = Run.Commands("answer Yes").Replace("\r", "");
+            string screen = Run.Commands("answer Yes");
 
             Assert.StartsWith("== PatientInfo", screen);
             Assert.Contains("[txtPatientAge] \n[pickerAgeSelection] Months\nWeight:\n[txtPatientWeight] \n[pickerWeight] lbs", screen);

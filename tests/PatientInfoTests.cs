@@ -18,7 +18,7 @@ namespace TBSACalc.Tests
             Assert.Equal("Months", Application.Current.Properties["AgeMetric"]);
             Assert.Equal("lbs", Application.Current.Properties["WeightMetric"]);
             string again = Run.Commands("menu", "select menuList Patient Information");
-            Assert.Contains("[txtPatientAge] 30\n[pickerAgeSelection] Months\nWeight:\n[txtPatientWeight] 72.5\n[pickerWeight] lbs", again.Replace("\r", ""));
+            Assert.Contains("[txtPatientAge] 30\n[pickerAgeSelection] Months\nWeight:\n[txtPatientWeight] 72.5\n[pickerWeight] lbs", again);
         }
 
         [Fact]
@@ -27,14 +27,14 @@ namespace TBSACalc.Tests
             Run.Start();
 
             string letter = Run.Commands("type txtPatientAge 1a");
-            Assert.Contains("[txtPatientAge] 1\n", letter.Replace("\r", ""));
+            Assert.Contains("[txtPatientAge] 1\n", letter);
             Assert.Contains("ALERT Alert!: Please enter valid age. [OK]", letter);
-            Assert.Contains("[txtPatientAge] 20\n", Run.Commands("type txtPatientAge 200").Replace("\r", ""));
+            Assert.Contains("[txtPatientAge] 20\n", Run.Commands("type txtPatientAge 200"));
             string heavy = Run.Commands("type txtPatientWeight 600");
-            Assert.Contains("[txtPatientWeight] 60\n", heavy.Replace("\r", ""));
+            Assert.Contains("[txtPatientWeight] 60\n", heavy);
             Assert.Contains("ALERT Alert!: Please enter valid weight. [OK]", heavy);
-            Assert.Contains("[txtPatientWeight] 72.5\n", Run.Commands("type txtPatientWeight 72.5").Replace("\r", ""));
-            Assert.Contains("[txtPatientWeight] 7\n", Run.Commands("type txtPatientWeight 7x").Replace("\r", ""));
+            Assert.Contains("[txtPatientWeight] 72.5\n", Run.Commands("type txtPatientWeight 72.5"));
+            Assert.Contains("[txtPatientWeight] 7\n", Run.Commands("type txtPatientWeight 7x"));
         }
 
         [Fact]

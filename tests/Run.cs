@@ -46,7 +46,7 @@ namespace TBSACalc.Tests
                 string output = process.StandardOutput.ReadToEnd();
                 process.WaitForExit();
                 Assert.Equal(0, process.ExitCode);
-                return output.Replace("\r", "");
+                return output;
             }
         }
 
@@ -55,7 +55,7 @@ namespace TBSACalc.Tests
             StringWriter output = new StringWriter();
             Console.SetOut(output);
             foreach (string line in lines) Phone.Execute(line);
-            return output.ToString();
+            return output.ToString().Replace("\r", "");
         }
 
         /// <summary>
