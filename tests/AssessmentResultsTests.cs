@@ -29,6 +29,16 @@ namespace TBSACalc.Tests
             return screen.Substring(screen.LastIndexOf("== "));
         }
 
+        /// <summary>
+        /// Starts the app with Head Anterior burnt all over and opens the results of a 30 of 70.
+        /// </summary>
+        private static string HeadAnteriorResults(string ageUnit = "Years", string weightUnit = "kg")
+        {
+            Run.Start();
+            Picture("Head Anterior", 10, 0);
+            return Results("30", ageUnit, "70", weightUnit);
+        }
+
         [Fact]
         public void PaintedAreasGiveTheirPercentagesAndTheEstimatedTBSA()
         {
@@ -75,9 +85,7 @@ namespace TBSACalc.Tests
         [Fact]
         public void EMailComposesTheReportAndRemembersTheAddress()
         {
-            Run.Start();
-            Picture("Head Anterior", 10, 0);
-            Results("30", "Years", "70", "kg");
+            HeadAnteriorResults();
 
             string mail = Run.Commands("type txtCcAdress nurse@example.org", "click btnEmail");
 
@@ -93,9 +101,7 @@ namespace TBSACalc.Tests
         [Fact]
         public void EMailWantsAValidAddress()
         {
-            Run.Start();
-            Picture("Head Anterior", 10, 0);
-            Results("30", "Years", "70", "kg");
+            HeadAnteriorResults();
 
             Assert.Contains("ALERT : Please enter To address. [OK]", Run.Commands("type txtCcAdress ", "click btnEmail"));
             string invalid = Run.Commands("type txtCcAdress nurse@", "click btnEmail");
@@ -106,9 +112,7 @@ namespace TBSACalc.Tests
         [Fact]
         public void RestartWithYesStartsANewRecord()
         {
-            Run.Start();
-            Picture("Head Anterior", 10, 0);
-            Results("30", "Months", "70", "lbs");
+            HeadAnteriorResults("Months", "lbs");
 
             Assert.Contains("SHEET Do you want to proceed with a new record? [Yes, No]", Run.Commands("click btnFinish"));
             string screen = Run.Commands("answer Yes");
@@ -121,9 +125,7 @@ namespace TBSACalc.Tests
         [Fact]
         public void RestartWithNoOrADismissalKeepsTheRecord()
         {
-            Run.Start();
-            Picture("Head Anterior", 10, 0);
-            Results("30", "Years", "70", "kg");
+            HeadAnteriorResults();
 
             Assert.StartsWith("== AssessmentResults", Run.Commands("click btnFinish", "answer No").Split('\n').Last(line => line.StartsWith("== ")));
             Assert.StartsWith("== AssessmentResults", Run.Commands("click btnFinish", "answer").Split('\n').Last(line => line.StartsWith("== ")));
