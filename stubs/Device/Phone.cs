@@ -181,7 +181,7 @@ namespace StandInDevice
             }
             Dialogs.RemoveAt(0);
             if (dialog is AlertArguments alert) alert.SetResult(button != null && button == alert.Accept);
-            else ((ActionSheetArguments)dialog).SetResult(button ?? ((ActionSheetArguments)dialog).Cancel);
+            else if (dialog is ActionSheetArguments sheet) sheet.SetResult(button ?? sheet.Cancel);
         }
 
         private static IEnumerable<string> Buttons(object dialog)
