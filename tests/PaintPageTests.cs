@@ -44,6 +44,31 @@ namespace TBSACalc.Tests
         }
 
         [Fact]
+        public void RefineBlanksTheOutlineAndNothingBesideIt()
+        {
+            Run.Start();
+            Run.Patient("30", "Years", "70", "kg");
+            using (SKBitmap outline = new SKBitmap(120, 160))
+            using (FileStream file = File.Create(Picture("Back")))
+            {
+                outline.Erase(SKColors.White);
+                for (int y = 0; y < 160; y++) outline.SetPixel(60, y, SKColors.Black);
+                outline.Encode(file, SKEncodedImageFormat.Png, 100);
+            }
+            (double width, double height) = Run.Canvas(Run.Commands("select LV Back"));
+
+            Run.Commands(Run.Stroke(1, width / 4, height / 4, width / 4, height / 2));
+            Run.Commands("click btnRefine");
+
+            using (SKBitmap bitmap = SKBitmap.Decode(Picture("Back")))
+            {
+                Assert.Equal(0, bitmap.GetPixel(60, 10).Alpha);
+                Assert.Equal(SKColors.White, bitmap.GetPixel(61, 10));
+                Assert.Equal(SKColors.Red, bitmap.GetPixel(30, 60));
+            }
+        }
+
+        [Fact]
         public void ACancelledStrokeLeavesNothing()
         {
             (double width, double height) = Select("Back");

@@ -214,7 +214,7 @@ namespace TBSACalc
                 // test.
                 if (IsBlack(R = *srcp, G = *(srcp + 1), B = *(srcp + 2)))
                 {
-                    *dstp = *(dstp + 1) = *(dstp + 2) = *(dstp + 4) = 0x00;
+                    *dstp = *(dstp + 1) = *(dstp + 2) = *(dstp + 3) = 0x00;
                 }
 
                 srcp += 4;
