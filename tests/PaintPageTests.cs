@@ -44,6 +44,26 @@ namespace TBSACalc.Tests
         }
 
         [Fact]
+        public void StrokesSavedByNextStayWhenPaintingOnAfterBack()
+        {
+            (double width, double height) = Select("Neck Anterior");
+
+            Run.Commands(Run.Stroke(1, width / 4, height / 8, width / 2, height / 8));
+            Run.Commands("click btnSave");
+            Run.Commands(Run.Stroke(1, width / 4, height / 2, width / 2, height / 2));
+            Run.Commands("click btnNext", "back");
+            Run.Commands(Run.Stroke(1, width / 4, 7 * height / 8, width / 2, 7 * height / 8));
+            Run.Commands("click btnSave");
+
+            using (SKBitmap bitmap = SKBitmap.Decode(Picture("Neck Anterior")))
+            {
+                Assert.Equal(SKColors.Red, bitmap.GetPixel(40, 20));
+                Assert.Equal(SKColors.Red, bitmap.GetPixel(40, 80));
+                Assert.Equal(SKColors.Red, bitmap.GetPixel(40, 140));
+            }
+        }
+
+        [Fact]
         public void RefineBlanksTheOutlineAndNothingBesideIt()
         {
             Run.Start();

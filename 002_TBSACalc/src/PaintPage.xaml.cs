@@ -409,8 +409,9 @@ namespace TBSACalc
 
         private void BtnNext_OnClicked(object sender, global::System.EventArgs e)
         {
-            // Strokes are saved without redrawing, since the page is being left.
-            this.ApplyRefining(this.Selected, false);
+            // The saved strokes also become the new base, so painting on after coming back keeps
+            // them.
+            this.ApplyRefining(this.Selected, true);
 
             if (!this.PaintedAreas.Any())
             {
