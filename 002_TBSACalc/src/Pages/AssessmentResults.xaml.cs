@@ -128,7 +128,16 @@ namespace TBSACalc.Pages
 			// Composing only opens the mail client. The address is saved afterwards so the next
 			// report can use it, and it is saved even if the user does not send.
 			string body = string.Join(Environment.NewLine, Entries());
-			await Xamarin.Essentials.Email.ComposeAsync("Estimated TBSA Report", body, new string[] { toEntryText });
+			try
+			{
+				await Xamarin.Essentials.Email.ComposeAsync("Estimated TBSA Report", body, new string[] { toEntryText });
+			}
+			catch (Exception ex)
+			{
+				// A device without a mail client throws here; the address is then not saved.
+				await this.ShowError(ex);
+				return;
+			}
 			Settings.Email.Value = toEntryText;
 			Settings.Save();
 		}
