@@ -85,10 +85,10 @@ namespace TBSACalc.Pages
                     ((TBSACalc.CustomImpletations.MyEntry)sender).Text = IsValid ? e.NewTextValue : e.NewTextValue.Remove(e.NewTextValue.Length - 1);
 
                     //For Age Validation
-                    int age = int.Parse(txtPatientAge.Text);
-                    // The digits-only pattern is what lets int.Parse run here. Age accepts whole
+                    int age;
+                    // Digits too many for an int fail like an age out of range. Age accepts whole
                     // numbers 1–130 only, with no decimals, whatever unit is picked.
-                    if (age <= 0 || age > 130)
+                    if (!int.TryParse(txtPatientAge.Text, out age) || age <= 0 || age > 130)
                     {
                         DisplayAlert("Alert!", "Please enter valid age.", "OK");
                         ((TBSACalc.CustomImpletations.MyEntry)sender).Text = e.NewTextValue.Remove(e.NewTextValue.Length - 1);
