@@ -175,6 +175,7 @@ namespace TBSACalc
             if (OriginalBitmap == null)
             { return; }
 
+            this.Bitmap?.Dispose();
             this.Bitmap = this.OriginalBitmap.Copy();
 
             using (global::SkiaSharp.SKCanvas canvas = new global::SkiaSharp.SKCanvas(this.Bitmap))

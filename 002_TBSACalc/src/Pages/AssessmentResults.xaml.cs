@@ -288,7 +288,8 @@ namespace TBSACalc.Pages
 
 		private static float GetBurnPercentage(string filePath)
 		{
-			return GetBurnPercentage(SKBitmap.Decode(filePath));
+			using (SKBitmap bitmap = SKBitmap.Decode(filePath))
+				return GetBurnPercentage(bitmap);
 		}
 	}
 }
