@@ -370,7 +370,7 @@ namespace TBSACalc
                     if ((args.Type == TouchAction.TouchActionType.Cancelled) && this.DrawingPathById.TryGetValue(id, out path))
                     { this.DrawingPaths.Remove(path); }
                     if (this.DrawingPathById.Remove(id))
-                    { this.CV.InvalidateSurface(); }
+                    { this.RefreshDrawing(); }
                     return;
                 default:
                     return;
