@@ -1,23 +1,31 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using RalraVio.Xamarin.Forms.Lib.Ext;
+using SkiaSharp;
+using SkiaSharp.Views.Forms;
+using Xamarin.Forms;
 
 namespace TBSACalc
 {
     // Learn more about making custom code visible in the Xamarin.Forms previewer
     // by visiting https://aka.ms/xamarinforms-previewer
-    public partial class PaintPage : Xamarin.Forms.ContentPage
+    public partial class PaintPage : ContentPage
     {
         /// <summary>
         /// Only TextColor raises change notifications. Name is set once, when the item is created.
         /// </summary>
-        private class ViewModel : global::System.ComponentModel.INotifyPropertyChanged
+        private class ViewModel : INotifyPropertyChanged
         {
-            private global::Xamarin.Forms.Color _TextColor;
+            private Color _TextColor;
             public string Name { get; set; }
 
-            public event global::System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
+            public event PropertyChangedEventHandler PropertyChanged;
 
-            public global::Xamarin.Forms.Color TextColor
+            public Color TextColor
             {
                 get {
                     return _TextColor; 
@@ -28,20 +36,20 @@ namespace TBSACalc
                 }
             }
 
-            private void OnPropertyChanged([global::System.Runtime.CompilerServices.CallerMemberName] string propertyName = null)
+            private void OnPropertyChanged([CallerMemberName] string propertyName = null)
             {
-                PropertyChanged?.Invoke(this, new global::System.ComponentModel.PropertyChangedEventArgs(propertyName));
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
             }
         }
         
         private static class Colors
         {
-            public static readonly global::Xamarin.Forms.Color Painted = global::Xamarin.Forms.Color.Red;
-            public static readonly global::Xamarin.Forms.Color NotPainted = global::Xamarin.Forms.Color.Black;
-            public static readonly global::Xamarin.Forms.Color ValidStat = global::Xamarin.Forms.Color.Red;
-            public static readonly global::Xamarin.Forms.Color InvalidStat = global::Xamarin.Forms.Color.FromHex("#21479e");
-            public static readonly global::Xamarin.Forms.Color EnabledButton = global::Xamarin.Forms.Color.FromHex("#1175cd");
-            public static readonly global::Xamarin.Forms.Color DisabledButton = global::Xamarin.Forms.Color.FromHex("#5ab2ff");
+            public static readonly Color Painted = Color.Red;
+            public static readonly Color NotPainted = Color.Black;
+            public static readonly Color ValidStat = Color.Red;
+            public static readonly Color InvalidStat = Color.FromHex("#21479e");
+            public static readonly Color EnabledButton = Color.FromHex("#1175cd");
+            public static readonly Color DisabledButton = Color.FromHex("#5ab2ff");
         }
 
         /// <summary>
@@ -84,27 +92,27 @@ namespace TBSACalc
             "Left Foot Plantar"
         };
 
-        private static readonly global::SkiaSharp.SKPaint Paint = new global::SkiaSharp.SKPaint
+        private static readonly SKPaint Paint = new SKPaint
         {
             StrokeWidth = 20f,
-            Color = global::SkiaSharp.SKColors.Red,
+            Color = SKColors.Red,
 
-            Style = global::SkiaSharp.SKPaintStyle.Stroke,
-            StrokeCap = global::SkiaSharp.SKStrokeCap.Round,
-            StrokeJoin = global::SkiaSharp.SKStrokeJoin.Round
+            Style = SKPaintStyle.Stroke,
+            StrokeCap = SKStrokeCap.Round,
+            StrokeJoin = SKStrokeJoin.Round
         };
 
-        private readonly global::System.Collections.Generic.HashSet<string> PaintedAreas = new global::System.Collections.Generic.HashSet<string>();
+        private readonly HashSet<string> PaintedAreas = new HashSet<string>();
 
-        private readonly global::System.Collections.Generic.Dictionary<long, global::SkiaSharp.SKPath> DrawingPathById = new global::System.Collections.Generic.Dictionary<long, global::SkiaSharp.SKPath>();
-        private readonly global::System.Collections.Generic.List<global::SkiaSharp.SKPath> DrawingPaths = new global::System.Collections.Generic.List<global::SkiaSharp.SKPath>();
+        private readonly Dictionary<long, SKPath> DrawingPathById = new Dictionary<long, SKPath>();
+        private readonly List<SKPath> DrawingPaths = new List<SKPath>();
 
-        private global::SkiaSharp.SKBitmap Bitmap;
-        private global::SkiaSharp.SKBitmap OriginalBitmap;
+        private SKBitmap Bitmap;
+        private SKBitmap OriginalBitmap;
 
         private ViewModel Prev;
 
-        private readonly global::System.Collections.Generic.List<ViewModel> VMs;
+        private readonly List<ViewModel> VMs;
 
         public PaintPage()
         {
@@ -114,7 +122,7 @@ namespace TBSACalc
             // has to equal an area name.
             foreach (string filePath in ImageManager.Files)
             {
-                string fileName = global::System.IO.Path.GetFileNameWithoutExtension(filePath);
+                string fileName = Path.GetFileNameWithoutExtension(filePath);
                 this.PaintedAreas.Add(fileName);
             }
 
@@ -133,16 +141,16 @@ namespace TBSACalc
 
         private ViewModel Selected => this.LV.SelectedItem as ViewModel;
 
-        private static global::SkiaSharp.SKBitmap LoadBitmapFromResource(string name)
+        private static SKBitmap LoadBitmapFromResource(string name)
         {
-            using (global::System.IO.Stream stream = Global.GetResourceStream("Media." + name + ".bmp"))
-            using (global::SkiaSharp.SKManagedStream skStream = new global::SkiaSharp.SKManagedStream(stream))
+            using (Stream stream = Global.GetResourceStream("Media." + name + ".bmp"))
+            using (SKManagedStream skStream = new SKManagedStream(stream))
             {
-                return global::SkiaSharp.SKBitmap.Decode(skStream);
+                return SKBitmap.Decode(skStream);
             }
         }
 
-        private static bool IsBlack(global::SkiaSharp.SKColor color)
+        private static bool IsBlack(SKColor color)
         {
             return IsBlack(color.Red, color.Green, color.Blue);
         }
@@ -178,9 +186,9 @@ namespace TBSACalc
             this.Bitmap?.Dispose();
             this.Bitmap = this.OriginalBitmap.Copy();
 
-            using (global::SkiaSharp.SKCanvas canvas = new global::SkiaSharp.SKCanvas(this.Bitmap))
+            using (SKCanvas canvas = new SKCanvas(this.Bitmap))
             {
-                foreach (global::SkiaSharp.SKPath path in this.DrawingPaths)
+                foreach (SKPath path in this.DrawingPaths)
                 {
                     canvas.DrawPath(path, Paint);
                 }
@@ -199,7 +207,7 @@ namespace TBSACalc
         /// blanked, so stroke pixels lying on the outline are removed from the result. Both bitmaps
         /// are walked as 4 bytes per pixel over the destination's width times height.
         /// </summary>
-        private static unsafe void Refine(global::SkiaSharp.SKBitmap dst, global::SkiaSharp.SKBitmap src)
+        private static unsafe void Refine(SKBitmap dst, SKBitmap src)
         {
             int width = dst.Width;
             int height = dst.Height;
@@ -284,7 +292,7 @@ namespace TBSACalc
             }
         }
 
-        private void LV_OnItemSelected(object sender, global::Xamarin.Forms.SelectedItemChangedEventArgs e)
+        private void LV_OnItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
             // The previous area's unsaved strokes are refined and saved before switching, so
             // changing the selection keeps the work.
@@ -306,23 +314,23 @@ namespace TBSACalc
             this.CV.InvalidateSurface();
         }
 
-        private void CV_OnPaintSurface(object sender, global::SkiaSharp.Views.Forms.SKPaintSurfaceEventArgs e)
+        private void CV_OnPaintSurface(object sender, SKPaintSurfaceEventArgs e)
         {
             if (this.Bitmap == null)
             { return; }
 
-            global::SkiaSharp.SKImageInfo info = e.Info;
+            SKImageInfo info = e.Info;
             // The bitmap is stretched to fill the whole surface, and touch scaling relies on that.
-            e.Surface.Canvas.DrawBitmap(this.Bitmap, new global::SkiaSharp.SKRect(0, 0, info.Width, info.Height));
+            e.Surface.Canvas.DrawBitmap(this.Bitmap, new SKRect(0, 0, info.Width, info.Height));
         }
 
         private void TouchEffect_OnTouchAction(object sender, TouchAction.TouchActionEventArgs args)
         {
-            global::SkiaSharp.SKBitmap localBitmap = this.OriginalBitmap;
+            SKBitmap localBitmap = this.OriginalBitmap;
             if (localBitmap == null)
             { return; }
 
-            global::Xamarin.Forms.Point point = args.Location;
+            Point point = args.Location;
             long id = args.Id;
 
             int width = localBitmap.Width;
@@ -350,7 +358,7 @@ namespace TBSACalc
             switch (args.Type)
             {
                 case TouchAction.TouchActionType.Pressed:
-                    global::SkiaSharp.SKPath path = new global::SkiaSharp.SKPath();
+                    SKPath path = new SKPath();
                     path.MoveTo(x, y);
                     // Each touch id owns one live path, so several fingers can draw at once. A
                     // repeated Pressed for the same id replaces the map entry, but the earlier
@@ -377,7 +385,7 @@ namespace TBSACalc
             }
         }
 
-        private void BtnClearReset_OnClicked(object sender, global::System.EventArgs e)
+        private void BtnClearReset_OnClicked(object sender, EventArgs e)
         {
             ViewModel vm = this.Selected;
             if (vm == null)
@@ -397,18 +405,18 @@ namespace TBSACalc
             this.RefreshDrawing();
         }
 
-        private void BtnSave_OnClicked(object sender, global::System.EventArgs e)
+        private void BtnSave_OnClicked(object sender, EventArgs e)
         {
             this.ApplyRefining(this.Selected, true);
             this.ShowMessage("Saved successfully");
         }
 
-        private void BtnRefine_OnClicked(object sender, global::System.EventArgs e)
+        private void BtnRefine_OnClicked(object sender, EventArgs e)
         {
             this.ApplyRefining(this.Selected, true);
         }
 
-        private void BtnNext_OnClicked(object sender, global::System.EventArgs e)
+        private void BtnNext_OnClicked(object sender, EventArgs e)
         {
             // The saved strokes also become the new base, so painting on after coming back keeps
             // them.
