@@ -216,12 +216,11 @@ namespace TBSACalc
             byte* srcp = (byte*)src.GetPixels().ToPointer();
             byte* dstp = (byte*)dst.GetPixels().ToPointer();
 
-            byte B, G, R;
             for (int i = 0; i < pixels; i++)
             {
                 // Bytes 0, 1 and 2 of each source pixel are read as R, G and B for the outline
                 // test.
-                if (IsBlack(R = *srcp, G = *(srcp + 1), B = *(srcp + 2)))
+                if (IsBlack(*srcp, *(srcp + 1), *(srcp + 2)))
                 {
                     *dstp = *(dstp + 1) = *(dstp + 2) = *(dstp + 3) = 0x00;
                 }
@@ -271,8 +270,7 @@ namespace TBSACalc
         private void UpdateStatistics()
         {
             int painted = this.PaintedAreas.Count;
-            // Fixed to the length of Areas.
-            int paintable = 32;
+            int paintable = Areas.Length;
 
             if (painted == 0)
             {
