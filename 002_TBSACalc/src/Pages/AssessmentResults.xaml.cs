@@ -261,29 +261,27 @@ namespace TBSACalc.Pages
 		private static float GetBurnPercentage(SKBitmap bitmap)
 		{
 			SKColor[] pixels = bitmap.Pixels;
-			int num1 = 0;
-			int num2 = 0;
+			int unburnt = 0;
+			int burnt = 0;
 			
 			// Only exact pure red (255,0,0) counts as burnt and exact pure white (255,255,255) as
 			// unburnt; any other colour, including anti-aliased edges, is ignored, so the share is
 			// red / (red + white). Example: 300 red and 700 white pixels give 0.3.
-			foreach (SKColor skColor in pixels)
+			foreach (SKColor color in pixels)
 			{
-				if (skColor.Red == byte.MaxValue)
+				if (color.Red == byte.MaxValue)
 				{
-					byte blue = skColor.Blue;
-					byte green = skColor.Green;
-					if (blue == (byte)0 && green == (byte)0)
-						++num2;
-					else if (blue == byte.MaxValue && green == byte.MaxValue)
-						++num1;
+					if (color.Blue == 0 && color.Green == 0)
+						++burnt;
+					else if (color.Blue == byte.MaxValue && color.Green == byte.MaxValue)
+						++unburnt;
 				}
 			}
-			int num3 = num2 + num1;
+			int total = burnt + unburnt;
 
 			// A region with no pure white or pure red pixels yields 0 rather than dividing by
 			// zero.
-			return num3 != 0 ? (float)num2 / (float)num3 : 0.0f;
+			return total != 0 ? (float)burnt / total : 0.0f;
 		}
 
 		private static float GetBurnPercentage(string filePath)
