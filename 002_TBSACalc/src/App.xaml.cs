@@ -10,7 +10,7 @@ namespace TBSACalc
     {
         public static App Instance { get; private set; }
 
-        private readonly FlyoutPage MDP = new FlyoutPage() { IsGestureEnabled = Device.RuntimePlatform == "iOS" ? false : true };
+        private readonly FlyoutPage MDP = new FlyoutPage() { IsGestureEnabled = Device.RuntimePlatform != Device.iOS };
 
         public App()
         {

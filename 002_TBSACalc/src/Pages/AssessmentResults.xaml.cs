@@ -27,7 +27,7 @@ namespace TBSACalc.Pages
 			// The last address used to send a report is prefilled.
 			this.txtCcAdress.Text = Settings.Email.Value;
 
-			if (Device.RuntimePlatform == "iOS")
+			if (Device.RuntimePlatform == Device.iOS)
 			{
 				this.btnEmail.CornerRadius = 23;
 				this.btnFinish.CornerRadius = 23;
@@ -184,7 +184,7 @@ namespace TBSACalc.Pages
 			
 			// On iOS phones the TBSA row is re-added with the label spanning three columns, which
 			// pushes the entry and "%" into columns 3 and 4.
-			if (Device.RuntimePlatform == "iOS" && Device.Idiom == TargetIdiom.Phone)
+			if (Device.RuntimePlatform == Device.iOS && Device.Idiom == TargetIdiom.Phone)
 			{
 				this.burnEstimatedTBSAGrid.Children.Add(this.lblEstimatedTBSA, 0, 0);
 				Grid.SetColumnSpan(this.lblEstimatedTBSA, 3);

@@ -26,7 +26,7 @@ namespace TBSACalc.Pages
                 // One 160-high row is added per file, not per grid row, so the grid ends with more
                 // rows than it fills; extra rows stay empty below the images.
                 burntImagesDisplayGrid.RowDefinitions.Add(new RowDefinition() { Height = 160 });
-                if (Device.RuntimePlatform == "iOS" && Device.Idiom == TargetIdiom.Tablet)
+                if (Device.RuntimePlatform == Device.iOS && Device.Idiom == TargetIdiom.Tablet)
                 {
                     burntImagesDisplayGrid.ColumnSpacing = 2;
                     // Only iOS tablets get explicit 200-wide columns, one per file; elsewhere
@@ -39,7 +39,7 @@ namespace TBSACalc.Pages
             for (int i = 0; i < filesLength; i++)
             {
                 column++;
-                if (Device.RuntimePlatform == "iOS" && Device.Idiom == TargetIdiom.Tablet)
+                if (Device.RuntimePlatform == Device.iOS && Device.Idiom == TargetIdiom.Tablet)
                 {
                     // With four per row, i = 4 starts row 1 at column 0; on other devices i = 3
                     // does the same for three per row.
