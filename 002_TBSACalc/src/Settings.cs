@@ -1,3 +1,4 @@
+using TBSACalc.Constants;
 using Xamarin.Forms;
 
 namespace TBSACalc
@@ -7,8 +8,8 @@ namespace TBSACalc
         public static readonly Variable<string> Email = new Variable<string>("Email", "");
         public static readonly Variable<string> Age = new Variable<string>("Age", "");
         public static readonly Variable<string> Weight = new Variable<string>("Weight", "");
-        public static readonly Variable<string> AgeMetric = new Variable<string>("AgeMetric", "Years");
-        public static readonly Variable<string> WeightMetric = new Variable<string>("WeightMetric", "kg");
+        public static readonly Variable<string> AgeMetric = new Variable<string>("AgeMetric", TBSAConstants.pickerAgeYearText);
+        public static readonly Variable<string> WeightMetric = new Variable<string>("WeightMetric", TBSAConstants.pickerWeightKgText);
         /// <summary>
         /// With an empty age this gives " Years", leading space included.
         /// </summary>

@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
+using TBSACalc.Constants;
 using TBSACalc.CustomImpletations;
 using TBSACalc.SQLite;
 using Xamarin.Essentials;
@@ -245,10 +246,10 @@ namespace TBSACalc.Pages
 			string enterPatientWeight = Settings.Weight.Value;
 			// Ages in any unit other than "Years" are treated as months and divided by 12.
 			// Example: 18 months looks up age 1.5.
-			int ageId = this.sqlLiteHelperObj.GetAgeId(enterAgeMetricValue == "Years" ? Convert.ToDouble(enterPatientAge) : (Convert.ToDouble(enterPatientAge) / 12));
+			int ageId = this.sqlLiteHelperObj.GetAgeId(enterAgeMetricValue == TBSAConstants.pickerAgeYearText ? Convert.ToDouble(enterPatientAge) : (Convert.ToDouble(enterPatientAge) / 12));
 			// Weights in any unit other than "kg" are treated as pounds. Example: 22 lb looks up
 			// 10 kg.
-			int weightId = this.sqlLiteHelperObj.GetWeightId(enterWeightMetricValue == "kg" ? Convert.ToDouble(enterPatientWeight) : Convert.ToDouble(enterPatientWeight) / 2.2);
+			int weightId = this.sqlLiteHelperObj.GetWeightId(enterWeightMetricValue == TBSAConstants.pickerWeightKgText ? Convert.ToDouble(enterPatientWeight) : Convert.ToDouble(enterPatientWeight) / 2.2);
 			int burnSetIdFromAge = this.sqlLiteHelperObj.GetBurnSetIdFromAgeIndex(ageId);
 			int burnSetIdFromWeight = this.sqlLiteHelperObj.GetBurnSetIdFromWeightIndex(weightId);
 			// When the age and weight lookups disagree, the weight-based set is used.

@@ -1,5 +1,6 @@
 using System;
 using System.Text.RegularExpressions;
+using TBSACalc.Constants;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -106,12 +107,12 @@ namespace TBSACalc.Pages
         {
             var ageSelection = Convert.ToString(pickerAgeSelection.SelectedItem);
             var weightMetricSelection = Convert.ToString(pickerWeight.SelectedItem);
-            // "---Select---" must match the first picker item in the XAML exactly, or an unpicked
+            // pickerSelectText must match the first picker item in the XAML exactly, or an unpicked
             // unit would pass as filled.
             if (!string.IsNullOrEmpty(txtPatientAge.Text) &&
                 !string.IsNullOrEmpty(txtPatientWeight.Text) &&
-                ageSelection != "---Select---" &&
-                weightMetricSelection != "---Select---")
+                ageSelection != TBSAConstants.pickerSelectText &&
+                weightMetricSelection != TBSAConstants.pickerSelectText)
             {
                 // The values are saved before navigating, so the next page can read them from
                 // Settings.
