@@ -59,10 +59,10 @@ namespace TBSACalc.Pages
                 if (IsValid)
                 {
                     ((TBSACalc.CustomImpletations.MyEntry)sender).Text = IsValid ? e.NewTextValue : e.NewTextValue.Remove(e.NewTextValue.Length - 1);
-                    int age;
+                    int weight;
                     // int.TryParse rejects any text with a dot, so the 0–500 range is checked only
                     // for whole numbers: "600" is trimmed, while "72.5" skips the check.
-                    if (int.TryParse(txtPatientWeight.Text, out age) && (age <= 0 || age > 500))
+                    if (int.TryParse(txtPatientWeight.Text, out weight) && (weight <= 0 || weight > 500))
                     {
                         DisplayAlert("Alert!", "Please enter valid weight.", "OK");
                         ((TBSACalc.CustomImpletations.MyEntry)sender).Text = e.NewTextValue.Remove(e.NewTextValue.Length - 1);
