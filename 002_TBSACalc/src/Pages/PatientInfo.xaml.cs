@@ -58,20 +58,20 @@ namespace TBSACalc.Pages
                 IsValid = Regex.IsMatch(e.NewTextValue, NumberWithDot, RegexOptions.IgnoreCase, TimeSpan.FromMilliseconds(250));
                 if (IsValid)
                 {
-                    ((TBSACalc.CustomImpletations.MyEntry)sender).Text = IsValid ? e.NewTextValue : e.NewTextValue.Remove(e.NewTextValue.Length - 1);
+                    txtPatientWeight.Text = IsValid ? e.NewTextValue : e.NewTextValue.Remove(e.NewTextValue.Length - 1);
                     int weight;
                     // int.TryParse rejects any text with a dot, so the 0–500 range is checked only
                     // for whole numbers: "600" is trimmed, while "72.5" skips the check.
                     if (int.TryParse(txtPatientWeight.Text, out weight) && (weight <= 0 || weight > 500))
                     {
                         DisplayAlert("Alert!", "Please enter valid weight.", "OK");
-                        ((TBSACalc.CustomImpletations.MyEntry)sender).Text = e.NewTextValue.Remove(e.NewTextValue.Length - 1);
+                        txtPatientWeight.Text = e.NewTextValue.Remove(e.NewTextValue.Length - 1);
                     }
                 }
                 else
                 {
                     DisplayAlert("Alert!", "Please enter valid weight.", "OK");
-                    ((TBSACalc.CustomImpletations.MyEntry)sender).Text = e.NewTextValue.Remove(e.NewTextValue.Length - 1);
+                    txtPatientWeight.Text = e.NewTextValue.Remove(e.NewTextValue.Length - 1);
                 }
             }
         }
@@ -83,7 +83,7 @@ namespace TBSACalc.Pages
                 IsValid = Regex.IsMatch(e.NewTextValue, NumberRegex, RegexOptions.IgnoreCase, TimeSpan.FromMilliseconds(250));
                 if (IsValid)
                 {
-                    ((TBSACalc.CustomImpletations.MyEntry)sender).Text = IsValid ? e.NewTextValue : e.NewTextValue.Remove(e.NewTextValue.Length - 1);
+                    txtPatientAge.Text = IsValid ? e.NewTextValue : e.NewTextValue.Remove(e.NewTextValue.Length - 1);
 
                     //For Age Validation
                     int age;
@@ -92,13 +92,13 @@ namespace TBSACalc.Pages
                     if (!int.TryParse(txtPatientAge.Text, out age) || age <= 0 || age > 130)
                     {
                         DisplayAlert("Alert!", "Please enter valid age.", "OK");
-                        ((TBSACalc.CustomImpletations.MyEntry)sender).Text = e.NewTextValue.Remove(e.NewTextValue.Length - 1);
+                        txtPatientAge.Text = e.NewTextValue.Remove(e.NewTextValue.Length - 1);
                     }
                 }
                 else
                 {
                     DisplayAlert("Alert!", "Please enter valid age.", "OK");
-                    ((TBSACalc.CustomImpletations.MyEntry)sender).Text = e.NewTextValue.Remove(e.NewTextValue.Length - 1);
+                    txtPatientAge.Text = e.NewTextValue.Remove(e.NewTextValue.Length - 1);
                 }
             }
         }
