@@ -64,12 +64,12 @@ namespace TBSACalc.Pages
 				// The file name without extension is the region key used for the database lookup,
 				// the grid and the e-mail, so image files must be named exactly as the burn areas
 				// are stored.
-				string listViewSelectedValue = Path.GetFileNameWithoutExtension(file);
-				double burntAreaPercentageTableValue = GetBurntAreaPercentageTableValue(listViewSelectedValue);
+				string area = Path.GetFileNameWithoutExtension(file);
+				double burntAreaPercentageTableValue = GetBurntAreaPercentageTableValue(area);
 				// The region's pixel share (0..1) times its table percentage gives that region's
 				// contribution to total body surface. Example: 0.3 of a region worth 9% adds 2.7%.
 				// A second file with the same name overwrites the earlier entry.
-				PercentageByArea[listViewSelectedValue] = burnPercentage * burntAreaPercentageTableValue;
+				PercentageByArea[area] = burnPercentage * burntAreaPercentageTableValue;
 			}
 
 			this.BindBurnAreasDataToGrid();
@@ -229,16 +229,16 @@ namespace TBSACalc.Pages
 				
 				foreach (KeyValuePair<string, double> item in PercentageByArea)
 				{
-					Label label1stRow = createLabel(item.Key);
-					Grid.SetColumnSpan(label1stRow, 2);
-					this.burnAreasDisplayGrid.Children.Add(label1stRow, 0, row);
-					Label label1stRowNext = createLabel($"{item.Value:N2}");
-					this.burnAreasDisplayGrid.Children.Add(label1stRowNext, 2, row++);
+					Label lblArea = createLabel(item.Key);
+					Grid.SetColumnSpan(lblArea, 2);
+					this.burnAreasDisplayGrid.Children.Add(lblArea, 0, row);
+					Label lblAreaPercentage = createLabel($"{item.Value:N2}");
+					this.burnAreasDisplayGrid.Children.Add(lblAreaPercentage, 2, row++);
 				}
 			}
 		}
 
-		private double GetBurntAreaPercentageTableValue(string listViewSelectedValue)
+		private double GetBurntAreaPercentageTableValue(string area)
 		{
 			string enterAgeMetricValue = Settings.AgeMetric.Value;
 			string enterWeightMetricValue = Settings.WeightMetric.Value;
@@ -254,7 +254,7 @@ namespace TBSACalc.Pages
 			int burnSetIdFromWeight = this.sqlLiteHelperObj.GetBurnSetIdFromWeightIndex(weightId);
 			// When the age and weight lookups disagree, the weight-based set is used.
 			int finalBurnSetId = burnSetIdFromAge == burnSetIdFromWeight ? burnSetIdFromAge : burnSetIdFromWeight;
-			int burnAreaId = this.sqlLiteHelperObj.GetBurntAreaId(listViewSelectedValue);
+			int burnAreaId = this.sqlLiteHelperObj.GetBurntAreaId(area);
 			//get the burn area value based on selected age, weight and burn area from database
 			return this.sqlLiteHelperObj.GetBurntAreaPercentageValue(burnAreaId, finalBurnSetId);
 		}
